@@ -1,0 +1,13 @@
+using Sellerix.Probability.DAL.Models;
+
+namespace Sellerix.Probability.DAL.Repository.Base
+{
+    public interface ICustomParameterRepository
+    {
+        CustomParameter Find(byte type);
+
+        bool Any(byte type);
+
+        void Add(CustomParameter customParameter);
+    }
+}

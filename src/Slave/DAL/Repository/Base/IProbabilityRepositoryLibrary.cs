@@ -1,0 +1,11 @@
+namespace Sellerix.Probability.DAL.Repository.Base
+{
+    public interface IProbabilityRepositoryLibrary
+    {
+        ProbabilityContext BaseContext { get; }
+
+        T Get<T>();
+
+        string GetTableName<T>();
+    }
+}
