@@ -1,5 +1,4 @@
 using Enyim.Caching;
-using Microsoft.EntityFrameworkCore;
 using Sellerix.Probability.Common.Enums;
 using Sellerix.Probability.Common.Types;
 using Sellerix.Probability.DAL.Repository;
