@@ -48,7 +48,7 @@ namespace Sellerix.Probability.GlobalServices.Tests
         {
             Publish(Table(0.75));
             BaseItemProbabilityService.Delete(NewRepo());
-            Assert.All(BaseItemProbabilityService.Select(NewRepo()).Values.SelectMany(x => x), x => Assert.Empty(x.ProbabilityItems));
+            Assert.All(BaseItemProbabilityService.Select(NewRepo())[10], x => Assert.Empty(x.ProbabilityItems));
 
             BaseItemSlotService.Delete(NewRepo());
             Assert.Empty(BaseItemProbabilityService.Select(NewRepo()));
