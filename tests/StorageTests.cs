@@ -1,6 +1,5 @@
 using Sellerix.Probability.Common.Enums;
 using Sellerix.Probability.Common.Types;
-using Sellerix.Probability.DAL.Repository.Base;
 using Sellerix.Probability.GlobalServices.Logics;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,12 +32,11 @@ namespace Sellerix.Probability.GlobalServices.Tests
         }
 
         [Fact]
-        public void PublishWritesTheFileNameOnlyWhenThatParameterExists()
+        public void PublishStoresTheFileName()
         {
             Publish(Table(0.75), "first.xml");
-            Assert.False(NewRepo().Get<ICustomParameterRepository>().Any((byte)CustomParameterType.FileName));
+            Assert.Equal("first.xml", CustomParameterGlobalService.FirstOrCreate(NewRepo(), CustomParameterType.FileName).Value);
 
-            CustomParameterGlobalService.FirstOrCreate(NewRepo(), CustomParameterType.FileName);
             Publish(Table(0.75), "second.xml");
             Assert.Equal("second.xml", CustomParameterGlobalService.FirstOrCreate(NewRepo(), CustomParameterType.FileName).Value);
         }

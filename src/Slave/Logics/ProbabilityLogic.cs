@@ -20,10 +20,7 @@ namespace Sellerix.Probability.GlobalServices.Logics
             {
                 try
                 {
-                    if (repo.Get<ICustomParameterRepository>().Any((byte)CustomParameterType.FileName))
-                    {
-                        CustomParameterGlobalService.Update(repo, CustomParameterType.FileName, fileName);
-                    }
+                    CustomParameterGlobalService.Update(repo, CustomParameterType.FileName, fileName);
                     var version = CustomParameterGlobalService.IncreaseVersion(repo, CustomParameterType.Version);
                     BaseItemSlotService.Delete(repo);
                     BaseItemSlotService.Insert(dictionary, repo);

@@ -1,6 +1,5 @@
 using Sellerix.Probability.DAL.Models;
 using Sellerix.Probability.DAL.Repository.Base;
-using System.Linq;
 
 namespace Sellerix.Probability.DAL.Repository
 {
@@ -14,8 +13,6 @@ namespace Sellerix.Probability.DAL.Repository
         }
 
         public CustomParameter Find(byte type) => context.CustomParameters.Find(type);
-
-        public bool Any(byte type) => context.CustomParameters.Any(x => x.Type == type);
 
         public void Add(CustomParameter customParameter) => context.CustomParameters.Add(customParameter);
     }

@@ -6,8 +6,6 @@ namespace Sellerix.Probability.DAL.Repository.Base
     {
         CustomParameter Find(byte type);
 
-        bool Any(byte type);
-
         void Add(CustomParameter customParameter);
     }
 }
