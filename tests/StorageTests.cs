@@ -17,27 +17,19 @@ namespace Sellerix.Probability.GlobalServices.Tests
         };
 
         [Fact]
-        public void PublishStoresTheTableAndASecondPublishReplacesIt()
+        public void PublishStoresTheTableAndFileNameAndASecondPublishReplacesThem()
         {
             var repo = NewRepo();
             var first = Table(0.75);
-            Publish(first, repo: repo);
+            Publish(first, "first.xml", repo: repo);
             Assert.Equal(JsonSerializer.Serialize(first), JsonSerializer.Serialize(BaseItemProbabilityService.Select(NewRepo())));
+            Assert.Equal("first.xml", CustomParameterGlobalService.FirstOrCreate(NewRepo(), CustomParameterType.FileName).Value);
 
             var second = Table(0.1);
             second.Remove(20);
-            Publish(second, repo: repo);
+            Publish(second, "second.xml", repo: repo);
             Assert.Equal(JsonSerializer.Serialize(second), JsonSerializer.Serialize(BaseItemProbabilityService.Select(NewRepo())));
             Assert.Equal("2", CustomParameterGlobalService.FirstOrCreate(NewRepo(), CustomParameterType.Version).Value);
-        }
-
-        [Fact]
-        public void PublishStoresTheFileName()
-        {
-            Publish(Table(0.75), "first.xml");
-            Assert.Equal("first.xml", CustomParameterGlobalService.FirstOrCreate(NewRepo(), CustomParameterType.FileName).Value);
-
-            Publish(Table(0.75), "second.xml");
             Assert.Equal("second.xml", CustomParameterGlobalService.FirstOrCreate(NewRepo(), CustomParameterType.FileName).Value);
         }
 
