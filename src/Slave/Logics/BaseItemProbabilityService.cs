@@ -36,7 +36,7 @@ namespace Sellerix.Probability.GlobalServices.Logics
                  baseItemSlot.DropSlotLimit);
         }
 
-        private static KeyValuePair<BaseItemIdLevel, double>[] ProbabilityItemsToKeyValuePairs(IProbabilityRepositoryLibrary repo, int baseItemId, short slotId) => repo.Get<IBaseItemProbabilityRepository>().GetBaseBaseItemIdLevelAndProbabilityAsKeyValuePairsArray(baseItemId, slotId);
+        private static KeyValuePair<BaseItemIdLevel, double>[] ProbabilityItemsToKeyValuePairs(IProbabilityRepositoryLibrary repo, int baseItemId, short slotId) => repo.Get<IBaseItemProbabilityRepository>().GetBaseItemIdLevelAndProbabilityAsKeyValuePairsArray(baseItemId, slotId);
 
         public static void Create(IProbabilityRepositoryLibrary repo, IEnumerable<KeyValuePair<BaseItemIdLevel, double>> probabilityItems, BaseItemSlot baseItemSlot)
         {

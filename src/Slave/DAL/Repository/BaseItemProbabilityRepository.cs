@@ -16,7 +16,7 @@ namespace Sellerix.Probability.DAL.Repository
             this.context = context;
         }
 
-        public KeyValuePair<BaseItemIdLevel, double>[] GetBaseBaseItemIdLevelAndProbabilityAsKeyValuePairsArray(int baseItemId, short slotId) => context.BaseItemProbabilities.AsNoTracking()
+        public KeyValuePair<BaseItemIdLevel, double>[] GetBaseItemIdLevelAndProbabilityAsKeyValuePairsArray(int baseItemId, short slotId) => context.BaseItemProbabilities.AsNoTracking()
             .Where(x => x.DropedBaseItemId == baseItemId && x.Slot == slotId).OrderBy(x => x.Id).AsEnumerable()
             .Select(x => new KeyValuePair<BaseItemIdLevel, double>(new BaseItemIdLevel(x.BaseItemId, x.Value), x.Probability)).ToArray();
 

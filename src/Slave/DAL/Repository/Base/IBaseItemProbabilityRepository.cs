@@ -6,7 +6,7 @@ namespace Sellerix.Probability.DAL.Repository.Base
 {
     public interface IBaseItemProbabilityRepository
     {
-        KeyValuePair<BaseItemIdLevel, double>[] GetBaseBaseItemIdLevelAndProbabilityAsKeyValuePairsArray(int baseItemId, short slotId);
+        KeyValuePair<BaseItemIdLevel, double>[] GetBaseItemIdLevelAndProbabilityAsKeyValuePairsArray(int baseItemId, short slotId);
 
         void AddRange(IEnumerable<BaseItemProbability> baseItemProbabilities);
     }
