@@ -18,8 +18,7 @@ namespace Sellerix.Probability.GlobalServices.Logics
 
         public static CustomParameter FirstOrCreate(IProbabilityRepositoryLibrary repo, CustomParameterType parameterType)
         {
-            byte parameterTypeByte = (byte)parameterType;
-            var customParameter = repo.Get<ICustomParameterRepository>().Find(parameterTypeByte);
+            var customParameter = repo.Get<ICustomParameterRepository>().Find((byte)parameterType);
             return customParameter ?? CreateDefaultAndSave(repo, parameterType);
         }
 

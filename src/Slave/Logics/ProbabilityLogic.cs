@@ -37,7 +37,7 @@ namespace Sellerix.Probability.GlobalServices.Logics
                     scope.Dispose();
                     throw;
                 }
-            };
+            }
         }
 
         public static bool UpdateCache(IProbabilityRepositoryLibrary repo, IMemcachedClient cacheClient,
@@ -120,8 +120,7 @@ namespace Sellerix.Probability.GlobalServices.Logics
                 yield return baseItemIdLevel;
                 yield break;
             }
-            var res = Get(baseItemIdLevel.BaseItemId, repo);
-            foreach (var item in res)
+            foreach (var item in Get(baseItemIdLevel.BaseItemId, repo))
             {
                 yield return item;
             }
